@@ -277,9 +277,9 @@ public class PUNRaceManager1 : Photon.PunBehaviour
 
     public void OnPointReached(int index)
     {
-        // Points only count while the car is in Parking transmission and the race is not yet
+        // Points only count while the car is in P transmission and the race is not yet
         // finished.
-        if (mobileInput.TransInput != VehicleMobileInput.Transmission.Parking || state == RaceState.FINISHED)
+        if (mobileInput.TransInput != VehicleMobileInput.Transmission.P || state == RaceState.FINISHED)
         {
             return;
         }
