@@ -31,12 +31,13 @@ namespace UnityEngine
             deltaTime = delta;
             time += delta;
             Input.NextFrame();
+            RefreshAll();
+            Broadcast("Start", false);
+            // As the engine's network handler, after the new behaviours' Start.
             if (EarlyUpdate != null)
             {
                 EarlyUpdate();
             }
-            RefreshAll();
-            Broadcast("Start", false);
             while (fixedTime + Time.fixedDeltaTime <= time + 1e-6)
             {
                 fixedTime += Time.fixedDeltaTime;
