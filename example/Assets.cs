@@ -1,6 +1,5 @@
-// The host's Resources and prefabs, as the engine's asset folders would hold them: the cars, the
-// levels, the explosion, the input prefabs and the small UI prefabs. Art and sound are blank
-// placeholders. Prefabs are built with PlayerLoop.BuildAsset, so they never run.
+// The host's Resources and prefabs (cars, levels, explosion, input and UI prefabs), built with
+// PlayerLoop.BuildAsset so they never run. Art and sound are blank placeholders.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,24 +9,21 @@ using RALNEDEX;
 
 namespace Example
 {
-    // What an EventTrigger entry set up in the editor does on a pedal or an arrow: pointer down sets
-    // a float property of the target to down, pointer up sets it to up. Its target is a field, so a
-    // clone of a prefab calls the clone's component.
+    // A pedal's or arrow's EventTrigger: pointer down sets a float property of target to 1, up to
+    // 0. As target is a field, a prefab's clone calls the clone's component.
     public class PointerSetter : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public Component target;
         public string property;
-        public float down = 1f;
-        public float up = 0f;
 
         public void OnPointerDown(PointerEventData eventData)
         {
-            Set(down);
+            Set(1f);
         }
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            Set(up);
+            Set(0f);
         }
 
         private void Set(float value)
@@ -39,8 +35,7 @@ namespace Example
 
     public static partial class Host
     {
-        // Layers: the car's crash box, parking spot triggers, the car's body, opponents' cars (set by
-        // MultiplayerSpawnController) and pickups (bullets, collectables). Obstacles stay on 0.
+        // Layers; obstacles stay on 0. OpponentLayer is set by MultiplayerSpawnController.
         public const int CrashLayer = 8;
         public const int SpotLayer = 9;
         public const int CarLayer = 10;
@@ -59,18 +54,21 @@ namespace Example
         // The input prefabs: tilt, arrows right, arrows left, wheel right, wheel left.
         public static GameObject[] Inputs = new GameObject[5];
 
-        // ---- small builders ----
-
         // An object at a local position, turned by yaw degrees about Y.
         public static GameObject Go(string name, Transform parent, Vector3 position = default(Vector3), float yaw = 0f)
         {
-            GameObject go = new GameObject(name);
+            GameObject go = Place(new GameObject(name), parent, position);
+            go.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
+            return go;
+        }
+
+        static GameObject Place(GameObject go, Transform parent, Vector3 position)
+        {
             if (parent != null)
             {
                 go.transform.SetParent(parent, false);
             }
             go.transform.localPosition = position;
-            go.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
             return go;
         }
 
@@ -92,12 +90,7 @@ namespace Example
         // A UI object at a screen position (pixels, 1920 x 1080) of the given size.
         public static GameObject Ui(string name, Transform parent, float x, float y, float w, float h)
         {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            if (parent != null)
-            {
-                go.transform.SetParent(parent, false);
-            }
-            go.transform.localPosition = new Vector3(x, y, 0f);
+            GameObject go = Place(new GameObject(name, typeof(RectTransform)), parent, new Vector3(x, y, 0f));
             ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
             return go;
         }
@@ -150,7 +143,6 @@ namespace Example
             return AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false);
         }
 
-        // A box collider of the given size around the object.
         public static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
         {
             BoxCollider box = go.AddComponent<BoxCollider>();
@@ -166,8 +158,6 @@ namespace Example
             return view;
         }
 
-        // ---- Resources ----
-
         public static void RegisterResources()
         {
             Gun = PlayerLoop.BuildAsset(() => { return Comp<Weapon>("Gun", null).gameObject; });
@@ -175,9 +165,9 @@ namespace Example
             Explosion.GetComponent<SelfDestruct>().timeout = 2f;
             Resources.Register("Explosion", Explosion);
 
-            Resources.Register("Cars/" + CarNames[0], Car(CarNames[0], new Color(0.8f, 0.1f, 0.1f), 25f, new Vector3(1.8f, 1.3f, 4.2f)));
-            Resources.Register("Cars/" + CarNames[1], Car(CarNames[1], new Color(0.1f, 0.3f, 0.8f), 30f, new Vector3(1.8f, 1.2f, 4f)));
-            Resources.Register("Cars/" + CarNames[2], Car(CarNames[2], new Color(0.9f, 0.9f, 0.9f), 18f, new Vector3(2f, 2f, 5f)));
+            Car(CarNames[0], new Color(0.8f, 0.1f, 0.1f), 25f, new Vector3(1.8f, 1.3f, 4.2f));
+            Car(CarNames[1], new Color(0.1f, 0.3f, 0.8f), 30f, new Vector3(1.8f, 1.2f, 4f));
+            Car(CarNames[2], new Color(0.9f, 0.9f, 0.9f), 18f, new Vector3(2f, 2f, 5f));
 
             EndPointIndicator = PlayerLoop.BuildAsset(() => { return Comp<MeshRenderer>("EndPointIndicator", null).gameObject; });
             EndPointIndicator.GetComponent<MeshRenderer>().material = Paint("Arrow", Color.yellow);
@@ -204,11 +194,10 @@ namespace Example
             }
         }
 
-        // A car: a box body on CarLayer that the physics moves, and a crash box on CrashLayer whose
-        // CollidersDetector tells a crash into an obstacle.
-        static GameObject Car(string name, Color color, float maxSpeed, Vector3 size)
+        // Registers a car: a box body on CarLayer, and a crash box on CrashLayer that detects obstacles.
+        static void Car(string name, Color color, float maxSpeed, Vector3 size)
         {
-            return PlayerLoop.BuildAsset(() =>
+            Resources.Register("Cars/" + name, PlayerLoop.BuildAsset(() =>
             {
                 GameObject car = new GameObject(name);
                 car.layer = CarLayer;
@@ -257,20 +246,13 @@ namespace Example
                 car.AddComponent<CarColorChanger>();
                 car.AddComponent<CarMobileInput>().target = vehicle;
                 return car;
-            });
+            }));
         }
 
-        // ---- levels ----
-        // Every level starts at (0, 0, 0) facing +z and has its parking spots straight ahead on the
-        // z axis, rotated so that their right points along +z (LevelController checks the car's
-        // forward against the spot's right). Parked cars stand beside the lane at x = +-6
-        // and the end wall stands behind the last spot.
-        //
-        // How level 1 is driven (fixed 1/60 s frames; the car gains 6 m/s each second of gas and
-        // loses 10 m/s each second of brake):
-        //   set Transmission 3 / press Gas / wait 2 / release Gas / press Brake / wait 1.5 /
-        //   release Brake / set Transmission 0 / wait 0.5      -> spot 1, 18.6 m ahead
-        //   the same again                                        -> spot 2 and the level is won
+        // Levels start at the origin facing +z, with the spots ahead on the z axis, turned so that
+        // their right points along +z (LevelController checks the car's forward against it).
+        // Level 1: set Transmission 3 / press Gas / wait 2 / release Gas / press Brake /
+        // wait 1.5 / release Brake / set Transmission 0 / wait 0.5 parks on spot 1; again, spot 2.
         public static readonly float[][] Spots =
         {
             new float[] { 18.6f, 37.2f },
@@ -318,10 +300,7 @@ namespace Example
 
             if (index == 2)
             {
-                // On the lane: ammo, max speed and the slow-down bullet before the first spot, the
-                // spin bullet between the first and the second. In a race the slow-down makes the
-                // car stop about 1.3 m short, still on spot 1 at 18 m; after the spin the car has
-                // to be steered back.
+                // The slow-down bullet makes a racing car stop 1.3 m short, still on spot 1 at 18 m.
                 CollectableEffectAmmo ammo = Pickup("Ammo", root.transform, 5f, 901, "Collectable").AddComponent<CollectableEffectAmmo>();
                 ammo.weapon = Gun.GetComponent<Weapon>();
                 ammo.ammount = 2;
@@ -340,8 +319,7 @@ namespace Example
             return root;
         }
 
-        // A parking spot: a trigger box at its centre that the car has to cover, and side lines that
-        // it must not touch; BasicColorChanger colours its marking.
+        // A spot: a centre trigger the car must cover and side lines it must not touch.
         static Transform Spot(string name, Transform parent, float z)
         {
             GameObject spot = Go(name, parent, new Vector3(0f, 0f, z), -90f);
@@ -379,9 +357,7 @@ namespace Example
             return go;
         }
 
-        // ---- input prefabs ----
-        // kind 0: tilt, 1: arrows, 2: wheel. The steering sits on the chosen side and the pedals on
-        // the other side of the screen.
+        // kind 0: tilt, 1: arrows, 2: wheel; the steering on the chosen side, the pedals opposite.
         static GameObject InputPrefab(string name, int kind, bool left)
         {
             GameObject root = Ui(name, null, 0f, 0f, 1920f, 1080f);

@@ -37,8 +37,7 @@ namespace Example
             Commands.RealTime = true;
             while (!PlayerLoop.QuitRequested)
             {
-                // Commands are taken while the next frame is not yet due, so lines that arrive
-                // together run together, between the same two frames.
+                // Lines that arrive together run between the same two frames.
                 string line;
                 if (lines.TryTake(out line, Commands.MillisecondsToNextFrame()))
                 {
@@ -78,7 +77,6 @@ namespace Example
             return due > 0 ? (int)(due * 1000) : 0;
         }
 
-        // One frame of the player loop with the fixed delta.
         public static void Frame()
         {
             if (RealTime)
@@ -299,7 +297,6 @@ namespace Example
             }
         }
 
-        // Every active text with its object's name, the active buttons and the other controls.
         static void Show()
         {
             Say("scene " + SceneManager.GetActiveScene().buildIndex);

@@ -1,5 +1,5 @@
-// The host's build settings: the six scenes as the engine's scene files would hold them (objects,
-// components, field values, and UI events wired to their handlers as the editor would).
+// The host's build settings: the scenes as the engine's scene files would hold them, with UI
+// events wired to their handlers as in the editor.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -9,9 +9,8 @@ namespace Example
 {
     public static partial class Host
     {
-        // Registers the physics layers, the Resources assets and the scenes. Call it again after
-        // PlayerLoop.Reset. The crash box ignores parking spots and pickups; opponents' cars touch
-        // nothing.
+        // Registers the physics layers, the Resources assets and the scenes; call it again after
+        // PlayerLoop.Reset.
         public static void Register()
         {
             Physics.IgnoreLayerCollision(CrashLayer, SpotLayer, true);
@@ -69,9 +68,7 @@ namespace Example
             ads.adsInGame = false;
             ads.delayBetweenAds = 60f;
 
-            GameObject music = Go("Music", null);
-            music.AddComponent<AudioSource>();
-            StaticSoundManager sound = music.AddComponent<StaticSoundManager>();
+            StaticSoundManager sound = Comp<StaticSoundManager>("Music", null);
             sound.musicLoop = new AudioClip[] { Clip("Theme A", 95f), Clip("Theme B", 120f) };
 
             GameObject logo = Ui("Logo", Canvas(), 960f, 540f, 1920f, 1080f);
@@ -212,16 +209,14 @@ namespace Example
         }
 
         // ---- 3: single-player game; 6: online race ----
-        // What both have: the cameras, the level container, the gear slider and buttons, the input
-        // container and the parking hint. Returns the canvas.
+        // What both have; returns the canvas.
         static Transform DrivingScene(out Transform level, out GameObject panel, out GameController.Transmission gears, out Transform indicators, out Transform input)
         {
             Camera camera = MainCamera();
             GameCameraController follow = camera.gameObject.AddComponent<GameCameraController>();
-            follow.leftMirrorCamera = Comp<Camera>("LeftMirror", null);
-            follow.leftMirrorCamera.gameObject.AddComponent<CameraInverter>();
-            follow.rightMirrorCamera = Comp<Camera>("RightMirror", null);
-            follow.rightMirrorCamera.gameObject.AddComponent<CameraInverter>();
+            // CameraInverter requires a Camera, which comes first.
+            follow.leftMirrorCamera = Comp<CameraInverter>("LeftMirror", null).GetComponent<Camera>();
+            follow.rightMirrorCamera = Comp<CameraInverter>("RightMirror", null).GetComponent<Camera>();
             level = Go("Level", null).transform;
 
             Transform canvas = Canvas();
@@ -262,15 +257,11 @@ namespace Example
         static void Game()
         {
             GameController game = Comp<GameController>("Game", null);
-            Transform level;
-            GameObject panel;
-            Transform canvas = DrivingScene(out level, out panel, out game.transmissionConfig, out game.indicatorsContainer, out game.inputContainer);
-            game.levelContainer = level;
-            game.gameContainer = panel;
+            Transform canvas = DrivingScene(out game.levelContainer, out game.gameContainer, out game.transmissionConfig, out game.indicatorsContainer, out game.inputContainer);
             game.transmissionConfig.transmissionSlider.onValueChanged.AddListener(game.SetCurrenttransmissionType);
             game.indicatorPrefab = IndicatorPrefab;
             InputPrefabs(out game.accelerometerPrefab, out game.arrowsRightPrefab, out game.arrowsLeftPrefab, out game.visualWheelRightPrefab, out game.visualWheelLeftPrefab);
-            game.driveHelpIndicator = Ui("DriveHelp", panel.transform, 960f, 760f, 600f, 60f);
+            game.driveHelpIndicator = Ui("DriveHelp", game.gameContainer.transform, 960f, 760f, 600f, 60f);
             Label("DriveHelpText", game.driveHelpIndicator.transform, "Shift to D and press Gas");
             game.availableCarColors = CarColors();
 
@@ -300,17 +291,14 @@ namespace Example
             GameObject root = Go("Race", null);
             View(root, 2);
             PUNRaceManager1 race = root.AddComponent<PUNRaceManager1>();
-            Transform level;
-            GameObject panel;
-            Transform canvas = DrivingScene(out level, out panel, out race.transmissionConfig, out race.indicatorsContainer, out race.inputContainer);
-            race.levelContainer = level;
-            race.gameContainer = panel;
+            Transform canvas = DrivingScene(out race.levelContainer, out race.gameContainer, out race.transmissionConfig, out race.indicatorsContainer, out race.inputContainer);
+            Transform panel = race.gameContainer.transform;
             race.transmissionConfig.transmissionSlider.onValueChanged.AddListener(race.SetCurrenttransmissionType);
             race.indicatorPrefab = IndicatorPrefab;
             InputPrefabs(out race.accelerometerPrefab, out race.arrowsRightPrefab, out race.arrowsLeftPrefab, out race.visualWheelRightPrefab, out race.visualWheelLeftPrefab);
-            race.countDownText = Label("Countdown", panel.transform, "", 960f, 600f);
-            race.timerText = Label("Timer", panel.transform, "", 960f, 960f);
-            Btn("Leave", panel.transform, "Leave", 150f, 1000f, race.LeaveGame);
+            race.countDownText = Label("Countdown", panel, "", 960f, 600f);
+            race.timerText = Label("Timer", panel, "", 960f, 960f);
+            Btn("Leave", panel, "Leave", 150f, 1000f, race.LeaveGame);
             race.availableCarColors = CarColors();
 
             race.preloaderPanel = Panel("Preloader", canvas, true);

@@ -1,7 +1,5 @@
-// Stand-in for the ad networks' SDKs (UnityEngine.Advertisements, the global AdColony class,
-// ChartboostSDK): no ad is ever served. Availability checks answer false, an interstitial answers
-// at once that it failed to load, more-apps calls print what they would show, and nothing ever
-// answers with a reward.
+// Stand-in for the ad networks' SDKs (UnityEngine.Advertisements, AdColony, ChartboostSDK): no ad
+// is ever available or shown; an interstitial fails to load at once.
 using System;
 using UnityEngine;
 

@@ -27,10 +27,7 @@ namespace DG.Tweening
 
         internal static Tweener Start(UnityEngine.Object target, float duration, Action<float> apply)
         {
-            Tweener tween = new Tweener();
-            tween.target = target;
-            tween.duration = duration;
-            tween.apply = apply;
+            Tweener tween = new Tweener { target = target, duration = duration, apply = apply };
             if (duration <= 0f)
             {
                 apply(1f);

@@ -1,13 +1,10 @@
-// Stand-in for the vehicle physics asset (EVP): a plain car on flat ground driven through its
-// Rigidbody, the view config and visuals bases, and the input base class.
+// Stand-in for the vehicle physics asset (EVP): a plain car on flat ground, and the bases the game extends.
 using UnityEngine;
 
 namespace EVP
 {
-    // Each fixed step changes the Rigidbody's velocity (never replaces it, so an impulse carries
-    // through): the speed along the car's facing follows throttle, brake and handbrake and stays
-    // within maxSpeedForward both ways; steering turns the car about Y in proportion to its speed;
-    // sideways drift and spin die out.
+    // Each fixed step adjusts the Rigidbody's velocity, so an impulse carries through; steering
+    // turns the car in proportion to its speed; sideways drift and spin die out.
     public class VehicleController : MonoBehaviour
     {
         public float maxSpeedForward = 25f;
@@ -78,7 +75,6 @@ namespace EVP
         }
     }
 
-    // Each Update reads the input, then applies it.
     public abstract class CarInput : MonoBehaviour
     {
         public float Handbrake;

@@ -1,6 +1,5 @@
-// Stand-in for the Photon PUN client's connection behind PhotonNetwork: a reader thread queues what
-// the relay sends and Dispatch handles it on the caller's thread. The game's client calls the scene's
-// PunBehaviours and PhotonViews; any other (a test's second player) records what it gets in Log.
+// Stand-in for the Photon PUN client's connection: a reader thread queues what the relay sends and
+// Dispatch handles it. The game's client calls into the scene; any other (a test's) fills Log.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -170,8 +169,8 @@ public class PhotonClient
         Send(PhotonWire.Rpc, viewID, methodName, parameters);
     }
 
-    // Has every other client build the Resources prefab, owned by this one; returns the first of
-    // the new view ids (one for each PhotonView in the prefab, in hierarchy order).
+    // Has the others build the Resources prefab, owned by this client; returns the first new
+    // view id (one for each PhotonView, in hierarchy order).
     public int Instantiate(string prefabName, Vector3 position, Quaternion rotation)
     {
         GameObject prefab = Resources.Load(prefabName) as GameObject;
@@ -342,8 +341,16 @@ public class PhotonClient
             case PhotonWire.Lost:
             case PhotonWire.ConnectFailed:
             case PhotonWire.Closed:
+                // A connection that ends inside a room leaves the room first.
+                bool inRoom = CurrentRoom != null;
                 if (code == PhotonWire.Lost)
                     Reset();
+                if (inRoom)
+                {
+                    CurrentRoom = null;
+                    players.Clear();
+                    Emit("OnLeftRoom");
+                }
                 if (code != PhotonWire.Closed)
                     Emit("OnConnectionFail", code == PhotonWire.Lost ? DisconnectCause.Exception : DisconnectCause.ExceptionOnConnect);
                 Emit("OnDisconnectedFromPhoton");

@@ -1,6 +1,5 @@
-// Stand-in for the Photon PUN client's scripting surface: the static PhotonNetwork (working through
-// the game's own PhotonClient), PhotonView, and the Photon.MonoBehaviour and Photon.PunBehaviour
-// bases whose virtual callbacks the game overrides.
+// Stand-in for the Photon PUN client's scripting surface: PhotonNetwork (over the game's own
+// PhotonClient), PhotonView, and the Photon.MonoBehaviour and PunBehaviour bases.
 using UnityEngine;
 
 public static class PhotonNetwork
@@ -136,17 +135,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public PhotonPlayer owner
     {
         get { return PhotonNetwork.Client.GetPlayer(ownerId); }
-    }
-
-    // Scene views belong to the master client (or to anyone outside rooms).
-    public bool isMine
-    {
-        get
-        {
-            if (ownerId == 0)
-                return PhotonNetwork.room == null || PhotonNetwork.isMasterClient;
-            return ownerId == PhotonNetwork.player.ID;
-        }
     }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)

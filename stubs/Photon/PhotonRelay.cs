@@ -1,6 +1,5 @@
-// Stand-in for the Photon cloud server: a relay on loopback TCP that keeps the lobby, the rooms,
-// their players and actor numbers, and passes RPCs, instantiations, view updates and property
-// changes between the clients of a room.
+// Stand-in for the Photon cloud server: a loopback TCP relay that keeps the lobby and the rooms
+// and passes messages between the clients of a room.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -185,7 +184,6 @@ public class PhotonRelay
         }
         else
         {
-            // Rpc, Instantiate and Serialize go to the others with the sender's actor number.
             object[] relayed = new object[m.Length + 1];
             relayed[0] = code;
             relayed[1] = peer.Actor;

@@ -54,7 +54,6 @@ public class ErrorCode
     public const short GameDoesNotExist = 32758;
 }
 
-// Marks a method that PhotonView.RPC may call.
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute
 {

@@ -40,8 +40,7 @@ internal static class PhotonWire
         typeof(string), typeof(Vector3), typeof(Quaternion), typeof(Hashtable), typeof(object)
     };
 
-    // The wall clock in seconds: the relay sends the moment it started and every client on this
-    // machine counts the relay's clock from it, so they all read the same time.
+    // The wall clock in seconds; the clients count the relay's clock from the start it sends.
     public static double Now()
     {
         return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;

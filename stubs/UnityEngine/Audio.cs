@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool bypassEffects;
         public bool bypassListenerEffects;
         public bool bypassReverbZones;

@@ -1,25 +1,12 @@
 // Stand-in for the game engine's UI event system (UnityEngine.EventSystems): pointer handler
-// interfaces, EventTrigger entries, and the host's hooks to press, drag and release an object.
+// interfaces and the host's hooks to press, drag and release an object.
 using System;
-using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 
     public interface IPointerDownHandler
@@ -35,57 +22,6 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
-    }
-
-    public enum EventTriggerType
-    {
-        PointerDown,
-        PointerUp,
-        Drag
-    }
-
-    // Calls the callbacks of its entries whose eventID matches the pointer event it receives.
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
-    {
-        [Serializable]
-        public class TriggerEvent : UnityEvent<BaseEventData>
-        {
-        }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerDown;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        public List<Entry> triggers = new List<Entry>();
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerDown, eventData);
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerUp, eventData);
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.Drag, eventData);
-        }
-
-        private void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (Entry entry in triggers.ToArray())
-            {
-                if (entry.eventID == id && entry.callback != null)
-                {
-                    entry.callback.Invoke(eventData);
-                }
-            }
-        }
     }
 
     // Host hooks: each sends its event to the enabled handlers on the target, or, when the target
@@ -114,7 +50,7 @@ namespace UnityEngine.EventSystems
                 return;
             }
 
-            PointerEventData data = new PointerEventData(null);
+            PointerEventData data = new PointerEventData();
             data.position = position;
 
             for (Transform node = target.transform; node != null; node = node.parent)

@@ -5,36 +5,26 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, Return, Escape, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow
-    }
-
-    public enum TouchPhase
-    {
-        Began, Moved, Stationary, Ended, Canceled
+        Space, A, D, S, W
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     // A press or release set between two frames shows as GetMouseButtonDown/Up during the next frame.
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        static Vector3 mouse;
         static bool held;
         static int pending;
         static int now;
-        static Vector3 accel;
         static Touch[] touchList = new Touch[0];
 
-        public static Vector3 mousePosition { get { return mouse; } }
-        public static Vector3 acceleration { get { return accel; } }
+        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 acceleration { get; private set; }
         public static int touchCount { get { return touchList.Length; } }
 
         public static Touch GetTouch(int index)
@@ -45,11 +35,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key)
         {
             return keys.Contains(key);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && (held || (now & 1) != 0);
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -64,7 +49,7 @@ namespace UnityEngine
 
         public static void SetAcceleration(Vector3 value)
         {
-            accel = value;
+            acceleration = value;
         }
 
         public static void SetTouches(params Touch[] touches)
@@ -86,7 +71,7 @@ namespace UnityEngine
 
         public static void SetMouse(Vector3 position, bool down)
         {
-            mouse = position;
+            mousePosition = position;
             if (down != held)
             {
                 pending |= down ? 1 : 2;
@@ -103,7 +88,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             keys.Clear();
-            mouse = accel = Vector3.zero;
+            mousePosition = acceleration = Vector3.zero;
             held = false;
             pending = now = 0;
             touchList = new Touch[0];

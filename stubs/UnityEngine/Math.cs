@@ -106,11 +106,6 @@ namespace UnityEngine
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
 
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return a * d;
-        }
-
         public static Vector3 operator /(Vector3 a, float d)
         {
             return new Vector3(a.x / d, a.y / d, a.z / d);
@@ -199,21 +194,6 @@ namespace UnityEngine
         static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
-        // Turns +z to forward without roll, then rolls about forward so that +y leans to upwards.
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 f = forward.normalized;
-            Quaternion q = Euler(-(float)Math.Asin(Mathf.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg, Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0f);
-            Vector3 u = upwards - f * Vector3.Dot(upwards, f);
-            Vector3 cu = q * Vector3.up;
-            return AngleAxis(Mathf.Atan2(Vector3.Dot(Vector3.Cross(cu, u), f), Vector3.Dot(cu, u)) * Mathf.Rad2Deg, f) * q;
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
         }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
@@ -475,12 +455,6 @@ namespace UnityEngine
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float d = Repeat(b - a, 360f);
-            return a + (d > 180f ? d - 360f : d) * Clamp01(t);
-        }
     }
 
     public static class Random
@@ -490,11 +464,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : random.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
         }
     }
 }

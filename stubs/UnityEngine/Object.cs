@@ -11,14 +11,9 @@ namespace UnityEngine
     {
         static int nextId;
         internal bool destroyed;
-        string m_Name = "";
         readonly int id = ++nextId;
 
-        public virtual string name
-        {
-            get { return m_Name; }
-            set { m_Name = value; }
-        }
+        public virtual string name { get; set; } = "";
 
         internal static bool IsNull(Object o)
         {
@@ -58,11 +53,6 @@ namespace UnityEngine
                 return IsNull(a) && IsNull(b);
             }
             return ReferenceEquals(a, b);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, Quaternion.identity);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -319,11 +309,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return m_GameObject.GetComponents<T>();
@@ -337,11 +322,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             return m_GameObject.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public override string name
@@ -533,12 +513,10 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class HideInInspector : Attribute
     {
     }
@@ -554,7 +532,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header)
@@ -562,7 +539,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
         public SpaceAttribute()

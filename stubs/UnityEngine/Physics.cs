@@ -122,11 +122,6 @@ namespace UnityEngine
             return ignored.Contains(Key(layer1, layer2));
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2)
-        {
-            IgnoreLayerCollision(layer1, layer2, true);
-        }
-
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (ignore)

@@ -26,7 +26,6 @@ namespace UnityEngine
             }
         }
 
-        // The first enabled camera tagged "MainCamera".
         public static Camera main
         {
             get
@@ -42,7 +41,6 @@ namespace UnityEngine
             }
         }
 
-        // Each enabled camera's object gets OnPreCull, OnPreRender and OnPostRender.
         internal static void Render()
         {
             foreach (Camera cam in Object.FindObjectsOfType<Camera>())
@@ -109,21 +107,11 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public class MeshRenderer : Component
     {
         [SerializeField]
         Material m_Material;
         bool instanced;
-
-        public Material sharedMaterial
-        {
-            get { return m_Material; }
-            set
-            {
-                m_Material = value;
-                instanced = false;
-            }
-        }
 
         // As in the engine, the first read gives this renderer its own copy of the shared material.
         public Material material
@@ -146,15 +134,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
-    {
-    }
-
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         public Texture2D(int width, int height)
         {

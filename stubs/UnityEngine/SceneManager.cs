@@ -1,7 +1,6 @@
 // Stand-in for the game engine's scene loading (UnityEngine.SceneManagement): scenes registered by the host, loaded at the end of the frame.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {

@@ -8,38 +8,21 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform m_Parent;
-        Vector3 m_LocalPosition;
-        Quaternion m_LocalRotation = Quaternion.identity;
-        Vector3 m_LocalScale = Vector3.one;
 
-        public Vector3 localPosition
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return m_LocalScale; }
-            set { m_LocalScale = value; }
-        }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get { return ReferenceEquals(m_Parent, null) ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-            set { m_LocalPosition = ReferenceEquals(m_Parent, null) ? value : m_Parent.InverseTransformPoint(value); }
+            get { return ReferenceEquals(m_Parent, null) ? localPosition : m_Parent.TransformPoint(localPosition); }
+            set { localPosition = ReferenceEquals(m_Parent, null) ? value : m_Parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return ReferenceEquals(m_Parent, null) ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            get { return ReferenceEquals(m_Parent, null) ? localRotation : m_Parent.rotation * localRotation; }
+            set { localRotation = ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
         public Transform parent
@@ -48,8 +31,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Vector3 lossyScale { get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
+        public Vector3 lossyScale { get { return ReferenceEquals(m_Parent, null) ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -109,7 +91,7 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
                 Vector3 ps = ReferenceEquals(p, null) ? Vector3.one : p.lossyScale;
-                m_LocalScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
+                localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
             if (!destroyed)
             {
@@ -120,9 +102,9 @@ namespace UnityEngine
         // AddComponent<RectTransform> swaps the plain Transform for a RectTransform in place.
         internal void ReplaceWith(Transform t)
         {
-            t.m_LocalPosition = m_LocalPosition;
-            t.m_LocalRotation = m_LocalRotation;
-            t.m_LocalScale = m_LocalScale;
+            t.localPosition = localPosition;
+            t.localRotation = localRotation;
+            t.localScale = localScale;
             t.m_Parent = m_Parent;
             if (!ReferenceEquals(m_Parent, null))
             {

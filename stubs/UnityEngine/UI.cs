@@ -1,6 +1,5 @@
 // Stand-in for the game engine's UI (UnityEngine.UI, Canvas, CanvasGroup) and its events
-// (UnityEngine.Events): plain components that hold what the game sets, and events that fire when a
-// value changes. Nothing is drawn.
+// (UnityEngine.Events): plain components that hold what the game sets. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -10,7 +9,7 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // Listeners are called in the order they were added; a listener may add or remove listeners.
+    // Listeners are called in the order they were added; a listener may add listeners.
     // As in the engine, listeners added by code are not copied by Instantiate: a clone starts empty.
     [System.Serializable]
     public class UnityEvent
@@ -20,16 +19,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
 
         public void Invoke()
@@ -51,21 +40,21 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in calls.ToArray())
             {
                 call(arg0);
+            }
+        }
+
+        // A control's value setter: only a change reaches the listeners.
+        internal void Set(ref T0 field, T0 value)
+        {
+            if (!EqualityComparer<T0>.Default.Equals(field, value))
+            {
+                field = value;
+                Invoke(value);
             }
         }
     }
@@ -139,12 +128,7 @@ namespace UnityEngine.UI
             }
             set
             {
-                string newText = value == null ? string.Empty : value;
-                if (newText != m_Text)
-                {
-                    m_Text = newText;
-                    onValueChanged.Invoke(m_Text);
-                }
+                onValueChanged.Set(ref m_Text, value == null ? string.Empty : value);
             }
         }
     }
@@ -164,16 +148,11 @@ namespace UnityEngine.UI
             }
             set
             {
-                if (value != m_Value)
-                {
-                    m_Value = value;
-                    onValueChanged.Invoke(m_Value);
-                }
+                onValueChanged.Set(ref m_Value, value);
             }
         }
     }
 
-    // The value stays within minValue..maxValue, rounded when wholeNumbers is set.
     public class Slider : Selectable
     {
         public float minValue = 0f;
@@ -193,15 +172,7 @@ namespace UnityEngine.UI
             set
             {
                 float newValue = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers)
-                {
-                    newValue = Mathf.Round(newValue);
-                }
-                if (newValue != m_Value)
-                {
-                    m_Value = newValue;
-                    onValueChanged.Invoke(m_Value);
-                }
+                onValueChanged.Set(ref m_Value, wholeNumbers ? Mathf.Round(newValue) : newValue);
             }
         }
     }
