@@ -110,6 +110,7 @@ namespace Example
             MainMenuController.Options config = menu.optionsController;
             config.optionsGraphic = options;
             config.qualityDropDown = Ui("Quality", options.transform, 960f, 800f, 300f, 60f).AddComponent<Dropdown>();
+            config.qualityDropDown.value = QualitySettings.GetQualityLevel();
             config.qualityDropDown.onValueChanged.AddListener(menu.OnQualitySettingsChanged);
             RadioGroup controls = Ui("ControlType", options.transform, 960f, 600f, 600f, 100f).AddComponent<RadioGroup>();
             controls.gameObject.AddComponent<Image>();

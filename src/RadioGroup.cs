@@ -24,14 +24,14 @@ public class RadioGroup : MonoBehaviour {
         private Button button;
         private Image image;
 
-        private void Start()
+        private void Awake()
         {
             button = GetComponent<Button>();
             image = GetComponent<Image>();
         }
 
         /// <summary>
-        /// Does nothing until Start has cached the Image, or when the child has no Image.
+        /// Does nothing when the child has no Image.
         /// </summary>
         public void SetColor(Color color)
         {

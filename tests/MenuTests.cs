@@ -86,6 +86,12 @@ public class MenuTests : GameTest
         Load(1);
         Run("click Options");
         Assert.Equal(1, Find<Dropdown>("Quality").value);
+        Assert.Equal(Color.grey, Find<Image>("Arrows").color);
+        Assert.Equal(Color.white, Find<Image>("Wheel").color);
+        Run("set Quality 0");
+        QualitySettings.SetQualityLevel(3);
+        Load(1);
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
     }
 
     // Job 4: tutorial on first launch only, blocking swipes; swipes fold and unfold the menu.
