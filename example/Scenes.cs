@@ -122,6 +122,9 @@ namespace Example
             Btn("Left", sidePanel.transform, "Left", -150f, 0f, () => { menu.OnSelectControlTypeOption((int)PlayerInfo.ControlTypeOption.LEFT); });
             Btn("Right", sidePanel.transform, "Right", 150f, 0f, () => { menu.OnSelectControlTypeOption((int)PlayerInfo.ControlTypeOption.RIGHT); });
             config.controlsTypeGraphics = sidePanel;
+            Button website = Btn("Website", options.transform, "Website", 960f, 320f, null);
+            UrlLink link = website.gameObject.AddComponent<UrlLink>();
+            website.onClick.AddListener(() => { link.OpenUrl("https://play.google.com/store/apps/developer?id=Calbetor%20Games"); });
             Btn("CloseOptions", options.transform, "Back", 960f, 200f, menu.OnExitOptionsPressed);
 
             menu.popupPanel = Panel("Popup", canvas, true);
@@ -160,7 +163,6 @@ namespace Example
             MovingCameraController mover = path.AddComponent<MovingCameraController>();
             mover.startPoint = Go("From", path.transform, from).transform;
             mover.endPoint = Go("To", path.transform, to).transform;
-            mover.speed = 2f;
             mover.rotation = rotation;
             mover.Camera = camera;
             return mover;
@@ -276,6 +278,10 @@ namespace Example
             Btn("Restart", failed.transform, "Restart", 760f, 300f, game.RestartLevel);
             Btn("Menu", failed.transform, "Menu", 1160f, 300f, game.CloseGame);
             game.failedLevelSettings.panel = failed;
+
+            StaticSoundManager sound = Comp<StaticSoundManager>("LevelMusic", null);
+            sound.overrideLoop = true;
+            sound.musicLoop = new AudioClip[] { Clip("Drive A", 80f), Clip("Drive B", 100f) };
         }
 
         static void InputPrefabs(out Object tilt, out Object arrowsRight, out Object arrowsLeft, out Object wheelRight, out Object wheelLeft)

@@ -68,7 +68,7 @@ public class StaticSoundManager : MonoBehaviour
     void Start()
     {
         Audio = GetComponent<AudioSource>();
-        Audio.bypassReverbZones = Audio.bypassListenerEffects = Audio.bypassEffects = Audio.loop = true;
+        Audio.bypassReverbZones = Audio.bypassListenerEffects = Audio.bypassEffects = true;
 
         if (Audio.clip == null && musicLoop.Length == 0) return;
 
@@ -78,9 +78,10 @@ public class StaticSoundManager : MonoBehaviour
         }
     }
 
+    // PlayNext then starts the first clip.
     public void Reset()
     {
-        currentSoundIndex = 0;
+        currentSoundIndex = -1;
     }
 
     // Update is called once per frame

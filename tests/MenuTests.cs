@@ -72,7 +72,7 @@ public class MenuTests : GameTest
         Assert.True(PlayerLoop.QuitRequested);
     }
 
-    // Job 3: quality saved and applied; control type and its side saved.
+    // Job 3: quality saved and applied; control type and its side saved, and marked again; the link.
     [Fact]
     public void Options()
     {
@@ -83,6 +83,7 @@ public class MenuTests : GameTest
         Assert.Null(Obj("ControlSide"));
         Run("click Wheel", "click Left");
         Assert.Equal(PlayerInfo.ControlType.VISUAL_WHEEL_LEFT, PlayerInfo.SelectedControlType);
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer", Out(() => Run("click Website")));
         Load(1);
         Run("click Options");
         Assert.Equal(1, Find<Dropdown>("Quality").value);
@@ -123,10 +124,14 @@ public class MenuTests : GameTest
         Transform c = Camera.main.transform;
         Run("wait 1.2");
         Assert.True(f.color.a < 0.1f);
-        Assert.InRange(c.position.x, -4f, -2f);
-        Run("wait 4.5");
-        Assert.True(f.color.a > 0.1f);
-        Run("wait 1");
+        Assert.InRange(c.position.x, -5f, -4f);
+        float a = 0f;
+        for (int i = 0; i < 1200 && c.position.z < 0f; i++)
+        {
+            a = f.color.a;
+            Commands.Frame();
+        }
+        Assert.InRange(a, 0.949f, 1f);
         Assert.Equal(6f, c.position.z, 1);
     }
 }

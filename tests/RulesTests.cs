@@ -83,7 +83,8 @@ public class RulesTests : GameTest
         Assert.Equal(Ads.AdColony, F(a, "curAdsV4VCId"));
     }
 
-    // A later manager hands its playlist over and goes; one set to replace takes over and plays on.
+    // A later manager hands its playlist over, first clip next, and goes; one set to replace takes over
+    // and plays on, each clip giving way to the next when it ends.
     [Fact]
     public void SoundHandOver()
     {
@@ -94,13 +95,14 @@ public class RulesTests : GameTest
         Run("wait 0.1");
         Assert.True(n == null);
         Assert.Equal("Theme A", StaticSoundManager.Instance.Audio.clip.name);
-        Assert.Equal("X", s.musicLoop[0].name);
+        s.Stop();
+        Run("wait 0.1");
+        Assert.Equal("X", s.Audio.clip.name);
         n = Sound(true, "Y");
         Run("wait 0.1");
         Assert.True(s == null);
         Assert.Equal("Y", n.Audio.clip.name);
-        n.Stop();
-        Run("wait 0.1");
+        Run("wait 1");
         Assert.Equal("Z", n.Audio.clip.name);
         n.Stop();
         Run("wait 0.1");
@@ -130,7 +132,7 @@ public class RulesTests : GameTest
         Assert.Equal(10f, OrbitCamera.ClampAngle(5f, 10f, 90f));
     }
 
-    // Job 18 and RadioGroup: gears, spot lines veto parking, colours, explosion, link, card, joiner.
+    // Job 18 and RadioGroup: gears, spot lines veto parking, colours, explosion, card, joiner.
     [Fact]
     public void SmallParts()
     {
@@ -157,7 +159,6 @@ public class RulesTests : GameTest
         Assert.True(e != null);
         Run("wait 0.2");
         Assert.True(e == null);
-        Assert.Contains("OpenURL: u", MenuTests.Out(() => new GameObject().AddComponent<UrlLink>().OpenUrl("u")));
         PlayerInfoHolder h = new GameObject().AddComponent<PlayerInfoHolder>();
         h.mainPanel = new GameObject();
         h.placeholderObject = new GameObject();

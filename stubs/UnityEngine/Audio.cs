@@ -37,6 +37,10 @@ namespace UnityEngine
             playing = clip != null;
             paused = false;
             position = 0f;
+            if (playing)
+            {
+                Debug.Log("Play: " + clip.name);
+            }
         }
 
         public void Stop()

@@ -56,13 +56,20 @@ namespace UnityEngine
             AudioSource.Advance(delta);
             Camera.Render();
             Broadcast("OnGUI", true);
+            DestroyQueued();
+            SceneManager.LoadPending();
+            // What the new scene destroyed in Awake goes before its Start, as in the engine.
+            DestroyQueued();
+        }
+
+        static void DestroyQueued()
+        {
             while (destroyQueue.Count > 0)
             {
                 Object o = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
                 Object.DestroyImmediate(o);
             }
-            SceneManager.LoadPending();
         }
 
         public static void Reset()
