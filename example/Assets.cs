@@ -293,8 +293,8 @@ namespace Example
             float end = spots[spots.Length - 1];
             for (float z = 6f; z < end + 4f; z += 8f)
             {
-                Obstacle("ParkedCarL", root.transform, new Vector3(-6f, 0f, z), new Vector3(2f, 1.5f, 4.5f));
-                Obstacle("ParkedCarR", root.transform, new Vector3(6f, 0f, z), new Vector3(2f, 1.5f, 4.5f));
+                Obstacle("ParkedCarL", root.transform, new Vector3(-6f, 0f, z), new Vector3(2f, 1.5f, 4.5f)).AddComponent<CarColorChanger>();
+                Obstacle("ParkedCarR", root.transform, new Vector3(6f, 0f, z), new Vector3(2f, 1.5f, 4.5f)).AddComponent<CarColorChanger>();
             }
             Obstacle("EndWall", root.transform, new Vector3(0f, 0f, end + 9f), new Vector3(14f, 2f, 1f));
 
@@ -339,12 +339,13 @@ namespace Example
             return spot.transform;
         }
 
-        static void Obstacle(string name, Transform parent, Vector3 position, Vector3 size)
+        static GameObject Obstacle(string name, Transform parent, Vector3 position, Vector3 size)
         {
             GameObject go = Go(name, parent, position);
             go.tag = "World";
             Box(go, size, false);
             go.AddComponent<MeshRenderer>().material = Paint(name, Color.grey);
+            return go;
         }
 
         static GameObject Pickup(string name, Transform parent, float z, int viewID, string tag)

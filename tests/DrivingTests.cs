@@ -24,11 +24,15 @@ public class DrivingTests : GameTest
         return Find<Transform>("Indicators").GetChild(i).GetComponent<Image>().color;
     }
 
-    // Job 9: park at each point in P with hints, indicators and colours, win, then the next level.
+    // Job 9: parked cars coloured; park at each point in P with hints, indicators and colours, win, then
+    // the next level.
     [Fact]
     public void LevelIsParkedPointByPointAndWon()
     {
         GameController g = Begin();
+        Material m = MenuTests.Obj("ParkedCarL").GetComponent<MeshRenderer>().material;
+        Assert.Contains(m.GetColor("_RedColor"), g.availableCarColors);
+        Assert.Equal(0f, m.GetColor("_AlphaColor").a);
         Assert.True(g.driveHelpIndicator.activeSelf);
         Assert.Equal(2, Find<Transform>("Indicators").childCount);
         Drive();
