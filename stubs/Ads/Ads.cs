@@ -1,5 +1,5 @@
 // Stand-in for the ad networks' SDKs (UnityEngine.Advertisements, AdColony, ChartboostSDK): no ad
-// is ever available or shown; an interstitial fails to load at once.
+// is ever available or shown; an interstitial fails to load at once. Each request prints a line.
 using System;
 using UnityEngine;
 
@@ -21,15 +21,18 @@ namespace UnityEngine.Advertisements
     {
         public static void Initialize(string gameId)
         {
+            Debug.Log("Unity Ads: would initialize game " + gameId);
         }
 
         public static bool IsReady()
         {
+            Debug.Log("Unity Ads: no ad is ready");
             return false;
         }
 
         public static bool IsReady(string placementId)
         {
+            Debug.Log("Unity Ads: no ad is ready at " + placementId);
             return false;
         }
 
@@ -54,10 +57,12 @@ public static class AdColony
 
     public static void Configure(string appVersion, string appId, string[] zoneIds)
     {
+        Debug.Log("AdColony: would configure app " + appId + " with zones " + string.Join(", ", zoneIds));
     }
 
     public static bool IsVideoAvailable(string zoneId)
     {
+        Debug.Log("AdColony: no video is ready in zone " + zoneId);
         return false;
     }
 
@@ -111,6 +116,7 @@ namespace ChartboostSDK
 
         public static void showInterstitial(CBLocation location)
         {
+            Debug.Log("Chartboost: no interstitial found at " + location);
             if (didFailToLoadInterstitial != null)
             {
                 didFailToLoadInterstitial(location, CBImpressionError.NoAdFound);
