@@ -18,6 +18,7 @@ public class BulletEffectSpin : BulletEffect {
 				this.car.GetComponent<Rigidbody>().AddTorque(this.car.transform.up * this.impact, ForceMode.VelocityChange);
 				this.rotationTime -= Time.fixedDeltaTime;
 			} else {
+				this.car = null;
 				this.PreFinish ();
 			}
 		}

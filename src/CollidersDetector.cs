@@ -35,7 +35,10 @@ public class CollidersDetector : MonoBehaviour
         {
             detector.Collided = false;
         }
-        this.centerDetector.Collided = false;
+        if (this.centerDetector)
+        {
+            this.centerDetector.Collided = false;
+        }
     }
 
     public bool IsCollided()
@@ -53,7 +56,7 @@ public class CollidersDetector : MonoBehaviour
             }
         }
 
-        return this.centerDetector.Collided;
+        return this.centerDetector && this.centerDetector.Collided;
     }
 
     private class CollideDetector : MonoBehaviour

@@ -86,7 +86,7 @@ public class GarageController : MonoBehaviour {
 				cachedCars[i] = tempCar;
 			}
 
-			if (carPreset.name.Equals(carName)) {
+			if (i < spawnPoints.Length && carPreset.name.Equals(carName)) {
 				currentCarIndex = i;
 			}
 		}

@@ -173,6 +173,8 @@ public class PUNMenu : PunBehaviour
 
     public override void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
+        HidePreloader();
+
         OnReceivedRoomListUpdate();
     }
 
@@ -274,7 +276,7 @@ public class PUNMenu : PunBehaviour
             button.transform.SetParent(lobbyContent, false);
         }
 
-        emptyRoomsText.SetActive(rooms.Length == 0);
+        emptyRoomsText.SetActive(!System.Array.Exists(rooms, r => r.open));
     }
 
     public override void OnPhotonCreateRoomFailed(object[] codeMessage)

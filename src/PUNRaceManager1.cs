@@ -47,6 +47,7 @@ public class PUNRaceManager1 : Photon.PunBehaviour
     private int loadedPlayers;
     private int finishedPlayers;
     private RaceState state;
+    private bool raceStarting;
     [Space]
     public float countdownSeconds = 3f;
     [Header("Rating")]
@@ -242,8 +243,9 @@ public class PUNRaceManager1 : Photon.PunBehaviour
                 // Shows whole seconds left, rounded up, e.g. 2.3 s left gives 1 + 2 = "3".
                 // PhotonNetwork.time is shared, so clients count together.
                 countDownText.text = (1 + (int)(startTimestamp - PhotonNetwork.time)).ToString();
-                if (PhotonNetwork.time >= startTimestamp)
+                if (PhotonNetwork.time >= startTimestamp && !raceStarting)
                 {
+                    raceStarting = true;
                     StartCoroutine(StartRaceAsync());
                 }
                 break;

@@ -57,7 +57,7 @@ public class PlayerInfo {
         SelectedControlType = ControlType.ACCELEROMETER;
         // This goes through the setter, so the engine's quality level changes right away as well.
         QualityLevel = 2;
-        LevelsCount = 0;
+        LevelsCount = -1;
         LevelReached = LEVEL_REACHED_NONE;
         GarageTutorialViewed = false;
 

@@ -32,10 +32,10 @@ public class ScreenFader : MonoBehaviour {
 			image.color = Color32.Lerp(image.color, endColor, fadeSpeed * Time.time);
 		}
 		else {
-			image.color = Color32.Lerp(image.color, endColor, fadeSpeed * Time.time);
+			image.color = Color32.Lerp(image.color, startColor, fadeSpeed * Time.time);
 			// A nextlevelIndex of -1 means stay in this scene. Disabling the component ensures the
 			// scene load is requested only once.
-			if(image.color.a >= 0.01f && nextlevelIndex != -1) {
+			if(image.color.a <= 0.01f && nextlevelIndex != -1) {
 				RALNEDEX.SceneLoader.LoadScene(nextlevelIndex, true, true);
 				this.enabled = false;
 			}

@@ -51,6 +51,7 @@ public class StaticSoundManager : MonoBehaviour
         if (!destroyInstance)
             DontDestroyOnLoad(gameObject);
 
+        Audio = GetComponent<AudioSource>();
         if (Instance && Audio && Audio.clip)
         {
             if (stopSound)
@@ -70,7 +71,7 @@ public class StaticSoundManager : MonoBehaviour
         Audio = GetComponent<AudioSource>();
         Audio.bypassReverbZones = Audio.bypassListenerEffects = Audio.bypassEffects = true;
 
-        if (Audio.clip == null && musicLoop.Length == 0) return;
+        if (musicLoop.Length == 0) return;
 
         if (playOnAwake && !stopSound)
         {
@@ -87,7 +88,7 @@ public class StaticSoundManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!Audio.isPlaying && Audio.clip != null)
+        if (!stopSound && !Audio.isPlaying && Audio.clip != null)
         {
             PlayNext();
         }
@@ -112,16 +113,19 @@ public class StaticSoundManager : MonoBehaviour
 
     public void Stop()
     {
+        stopSound = true;
         Audio.Stop();
     }
 
     public void Pause()
     {
+        stopSound = true;
         Audio.Pause();
     }
 
     public void Play()
     {
+        stopSound = false;
         Audio.Play();
     }
 }

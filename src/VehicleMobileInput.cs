@@ -144,6 +144,7 @@ public class VehicleMobileInput : MonoBehaviour
             {
                 Vector3 rotation = mainCamera.transform.rotation.eulerAngles;
                 rotation.z = -acceleration * maxCameraRotation;
+                mainCamera.transform.rotation = Quaternion.Euler(rotation);
             }
             return acceleration;
         }

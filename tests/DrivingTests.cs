@@ -167,5 +167,8 @@ public class DrivingTests : GameTest
         }
         d.Reset();
         Assert.False(d.IsCollided());
+        d = new GameObject().AddComponent<CollidersDetector>();
+        d.Reset();
+        Assert.False(d.IsCollided());
     }
 }

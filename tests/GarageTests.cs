@@ -35,6 +35,10 @@ public class GarageTests : GameTest
         Vector3 p = c.position;
         Run("swipe 900 500 1000 500");
         Assert.True(Vector3.Distance(p, c.position) > 1f);
+        OrbitCamera o = c.gameObject.AddComponent<OrbitCamera>();
+        o.mainCamera = Camera.main;
+        o.orbitTarget = c;
+        Assert.DoesNotContain("Exception", MenuTests.Out(() => Run("swipe 900 500 1000 500")));
     }
 
     // Job 7: select saves the car; numbered open and locked levels; back; menu.

@@ -42,8 +42,10 @@ public class MenuTests : GameTest
         Assert.Equal(0, PlayerInfo.LevelReached);
         Assert.False(PlayerInfo.IsAdmin);
         Assert.Equal("com.ralnedex.parking", Build.BundleName);
+        Image logo = Find<Image>("Logo");
         Run("wait 2");
         Assert.Equal(1, Scene());
+        Assert.Equal(0f, logo.color.a);
         Assert.True(AdsManager.Instance != null);
         Assert.Equal("Theme A", StaticSoundManager.Instance.Audio.clip.name);
         Assert.True(StaticSoundManager.Instance.Audio.isPlaying);

@@ -98,6 +98,8 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal("Ann", TextOf("Name"));
         Assert.Equal("0.00%", TextOf("WinRate"));
         Assert.Equal("Earn 1000 XP to reach next level", TextOf("EarnXP"));
+        Find<PUNMenu>("Lobby").JoinRoom("X");
+        Until(() => !Shown("Preloader"));
         foreach (string b in new string[] { "Ann | 1/2", "Quick" })
         {
             Run("click " + b);
@@ -175,7 +177,7 @@ public class OnlineTests : GameTest, IDisposable
         o.SendSerialize(1001, new Vector3(3f, 0f, 9f), Quaternion.identity);
         Until(() => opp.transform.position.x == 3f);
         Run(Drive);
-        Assert.Matches("^[1-9]\\.\\d\\d$", TextOf("Timer"));
+        Assert.Matches("^4\\.\\d\\d$", TextOf("Timer"));
         Run(Drive);
         Assert.True(Shown("CompletePanel"));
         Assert.Equal("Earned 100 RP", TextOf("Rating"));

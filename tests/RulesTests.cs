@@ -39,6 +39,7 @@ public class RulesTests : GameTest
         Assert.Equal(2, PlayerInfo.Version);
         Assert.Equal(0, PlayerInfo.PlayerLevel + PlayerInfo.XP + PlayerInfo.LevelReached);
         Assert.Equal(2, QualitySettings.GetQualityLevel());
+        Assert.Equal(3, PlayerInfo.LevelsCount);
     }
 
     // Job 17: after the first delay each failed menu ad counts, three move to the next network.
@@ -95,8 +96,7 @@ public class RulesTests : GameTest
         Run("wait 0.1");
         Assert.True(n == null);
         Assert.Equal("Theme A", StaticSoundManager.Instance.Audio.clip.name);
-        s.Stop();
-        Run("wait 0.1");
+        s.PlayNext();
         Assert.Equal("X", s.Audio.clip.name);
         n = Sound(true, "Y");
         Run("wait 0.1");
@@ -104,9 +104,16 @@ public class RulesTests : GameTest
         Assert.Equal("Y", n.Audio.clip.name);
         Run("wait 1");
         Assert.Equal("Z", n.Audio.clip.name);
+        Run("wait 1");
+        Assert.Equal("Y", n.Audio.clip.name);
         n.Stop();
-        Run("wait 0.1");
-        Assert.Equal("Y", StaticSoundManager.Instance.Audio.clip.name);
+        Run("wait 1");
+        Assert.False(n.Audio.isPlaying);
+        GameObject g = new GameObject();
+        g.SetActive(false);
+        g.AddComponent<AudioSource>().clip = n.Audio.clip;
+        g.AddComponent<StaticSoundManager>().destroyInstance = true;
+        Assert.DoesNotContain("Exception", MenuTests.Out(() => { g.SetActive(true); Run("wait 0.1"); }));
     }
 
     static StaticSoundManager Sound(bool replace, string clip)

@@ -70,7 +70,9 @@ namespace RALNEDEX {
 			mainCamera.transform.position = position;
 
 			// Listeners receive the raw drag vector, not the resulting angles.
-			OnCameraMoveEvent(moveVector);
+			if (OnCameraMoveEvent != null) {
+				OnCameraMoveEvent(moveVector);
+			}
 		}
 
 		void OnCameraZoom(float zoomDelta) {
