@@ -256,7 +256,6 @@ public class GarageController : MonoBehaviour {
 		public UnityEngine.Object unavailableLevelButton;
 
 		public bool enabled;
-		#region New methods
 		public void SetEnabled(bool value) {
 
 			if (mainPanel != null) {
@@ -269,6 +268,5 @@ public class GarageController : MonoBehaviour {
 				backgroundEffect.enabled = value;
 			}
 		}
-		#endregion
 	}
 }

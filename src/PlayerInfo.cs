@@ -7,8 +7,6 @@ using RALNEDEX;
 /// nothing is cached in memory.
 /// </summary>
 public class PlayerInfo {
-//field declarations
-
     public enum ControlType : int
     {
         ARROWS_RIGHT = 0,
@@ -43,12 +41,8 @@ public class PlayerInfo {
     private const string GARAGE_TUTORIAL_TAG = "tutorial_garage";
     private const string MENU_TUTORIAL_TAG = "tutorial_menu";
 
-//.ctor
-
     public PlayerInfo() {
     }
-
-//method declarations
 
     public static void Clear()
     {

@@ -6,8 +6,6 @@ using UnityEngine.UI;
 /// order at Awake.
 /// </summary>
 public class RadioGroup : MonoBehaviour {
-//field declarations
-
     public delegate void SelectedItemChangedDelegate(int index);
 
     public SelectedItemChangedDelegate onSelectedItemChanged;

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class VehicleMobileInput : MonoBehaviour
 {
-//field declarations
-
     public enum Transmission : int { P, R, N, D }
 
     public EVP.VehicleController target;

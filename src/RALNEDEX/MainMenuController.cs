@@ -25,7 +25,6 @@ public class MainMenuController : MonoBehaviour {
 	[Space]
 	public Options optionsController = new Options();
 
-	#region New methods
 	private bool EnableMultiplayer = true;
 	private static bool isLaunched = false;
 
@@ -179,7 +178,6 @@ public class MainMenuController : MonoBehaviour {
 		optionsController.SetActive(false);
 		popupPanel.SetActive(false);
 	}
-	#endregion
 
 	[System.Serializable]
 	public class Options {
@@ -195,7 +193,6 @@ public class MainMenuController : MonoBehaviour {
 
 		public bool active;
 
-		#region New methods
 		public void SetActive(bool value)
 		{
 			active = value;
@@ -211,7 +208,6 @@ public class MainMenuController : MonoBehaviour {
 				backgroundEffect.enabled = active;
 			}
 		}
-		#endregion
 	}
 
 	[System.Serializable]
@@ -233,7 +229,6 @@ public class MainMenuController : MonoBehaviour {
 		public GameObject[] images = new GameObject[0];
 		public Button [] disablableButtons = new Button[0];
 
-		#region New methods
 		public void SetActive(bool value)
 		{
 			if (guiPanel != null)
@@ -272,7 +267,6 @@ public class MainMenuController : MonoBehaviour {
 		private IEnumerator StartAnimator (float delay) {
 			yield return new WaitForSeconds(delay);
 		}
-		#endregion
 	}
 }
 }
