@@ -125,7 +125,7 @@ public class GameController : MonoBehaviour
         }
         PlayerInfo.LevelsCount = levels.Length;
 
-        var level = Object.Instantiate(levels[CurrentLevelIndex]) as GameObject;
+        var level = Object.Instantiate(levels[CurrentLevelIndex]);
         level.transform.SetParent(levelContainer);
         levelController = level.GetComponent<LevelController>();
         if (levelController == null)

@@ -55,15 +55,13 @@ public class PhotonRoomHolder
 
     public PhotonRoomHolder Save()
     {
-        Room targetRoom = PhotonRoom;
-
         Hashtable properties = new Hashtable()
         {
             { ROOM_TYPE_PROPERTY, (int)type },
             { MAP_PROPERTY, map }
         };
 
-        targetRoom.SetCustomProperties(properties);
+        PhotonRoom.SetCustomProperties(properties);
 
         return this;
     }
@@ -113,15 +111,13 @@ public class PhotonPlayerHolder
 
     public PhotonPlayerHolder Save()
     {
-        PhotonPlayer targetPlayer = Player;
-
         Hashtable properties = new Hashtable()
         {
             { CAR_PROPERTY, carIndex },
             { CAR_COLOR_PROPERTY, carColorIndex }
         };
 
-        targetPlayer.SetCustomProperties(properties);
+        Player.SetCustomProperties(properties);
 
         return this;
     }

@@ -16,9 +16,7 @@ public class MultiplayerSpawnController : Photon.PunBehaviour{
              
                         // Applied to the whole hierarchy of the spawned car.
                         SetLayerAndMaterial(this.gameObject, opponentLayer, opponentMaterial);
-                        return;
             }
-            return;
     }
      /// <summary>
      /// Method that changes the object to match the player and opponent

@@ -372,7 +372,7 @@ public class PUNMenu : PunBehaviour
 
         // Car indices outside the loaded list show the unknown icon.
         if (carIndex >= 0 && carIndex < availableCars.Count)
-            holder.CarIcon.sprite = availableCars[carIndex].GetComponent<CarConfig>().CarIcon;
+            holder.CarIcon.sprite = availableCars[carIndex].CarIcon;
         else
             holder.CarIcon.sprite = unknownCarIcon;
 
@@ -542,7 +542,7 @@ public class PUNMenu : PunBehaviour
 
     void LoadLevel(int index)
     {
-        PhotonNetwork.networkingPeer.SetLevelInPropsIfSynced((object)index);
+        PhotonNetwork.networkingPeer.SetLevelInPropsIfSynced(index);
         // Holds incoming RPCs and events while the scene loads, until the queue is turned back on.
         PhotonNetwork.isMessageQueueRunning = false;
         PhotonNetwork.networkingPeer.loadingLevelAndPausedNetwork = true;

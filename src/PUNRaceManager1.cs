@@ -141,7 +141,7 @@ public class PUNRaceManager1 : Photon.PunBehaviour
             return false;
         }
 
-        var level = GameObject.Instantiate (levelGO) as GameObject;
+        var level = GameObject.Instantiate (levelGO);
         level.transform.SetParent (levelContainer.transform);
         levelController = level.GetComponent<LevelController> ();
         levelController.availableCarColors = availableCarColors;

@@ -42,16 +42,13 @@ public class RadioGroup : MonoBehaviour {
 
     private void Awake()
     {
-        GameObject container = gameObject;
-        Transform containerTransform = container.transform;
-
-        radioButtons = new RadioButton[containerTransform.childCount];
-        for (int i = 0; i < containerTransform.childCount; ++i)
+        radioButtons = new RadioButton[transform.childCount];
+        for (int i = 0; i < transform.childCount; ++i)
         {
             // Copied into a local so that each click handler captures its own index rather than
             // the shared loop variable.
             int index = i;
-            Transform child = containerTransform.GetChild(i);
+            Transform child = transform.GetChild(i);
 
             radioButtons[index] = child.gameObject.AddComponent<RadioButton>();
 

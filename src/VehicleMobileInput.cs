@@ -247,9 +247,7 @@ public class VehicleMobileInput : MonoBehaviour
         }
 
         // Steering and handbrake are applied in every gear, including P.
-        float steering = currentInput.GetSteerInput();
-
-        target.steerInput = steering;
+        target.steerInput = currentInput.GetSteerInput();
         target.handbrakeInput = HandbrakeInput;
     }
 
