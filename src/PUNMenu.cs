@@ -524,7 +524,7 @@ public class PUNMenu : PunBehaviour
         }
         else
         {
-            LoadLevel(1);
+            LoadLevel((int)OGScene.MAIN_MENU);
         }
     }
 

@@ -95,7 +95,7 @@ public class PUNRaceManager1 : Photon.PunBehaviour
         if (!LoadLevel())
         {
             Debug.Log ("ERROR when loading level");
-            RALNEDEX.SceneLoader.LoadScene(5, true, true);
+            RALNEDEX.SceneLoader.LoadScene((int)RALNEDEX.OGScene.LOBBY, true, true);
             return;
         }
 
@@ -386,7 +386,7 @@ public class PUNRaceManager1 : Photon.PunBehaviour
 
     public void CloseGame()
     {
-        LoadScene(5);
+        LoadScene((int)RALNEDEX.OGScene.LOBBY);
     }
 
     /// <summary>
@@ -397,7 +397,7 @@ public class PUNRaceManager1 : Photon.PunBehaviour
         PlayerInfo.OnlineLooses += 1;
         ChangeRating(looseRatingAmount);
         photonView.RPC("StopGameWin", PhotonTargets.Others, false);
-        RALNEDEX.SceneLoader.LoadScene(5, true, true);
+        RALNEDEX.SceneLoader.LoadScene((int)RALNEDEX.OGScene.LOBBY, true, true);
     }
 
     /// <summary>

@@ -54,9 +54,9 @@ namespace RALNEDEX
 
         public void SetBackLightsEnable(bool value)
         {
-            foreach (GameObject stopLight in backLights)
+            foreach (GameObject backLight in backLights)
             {
-                stopLight.SetActive(value);
+                backLight.SetActive(value);
             }
         }
 
