@@ -24,7 +24,7 @@ public class DrivingTests : GameTest
         return Find<Transform>("Indicators").GetChild(i).GetComponent<Image>().color;
     }
 
-    // Job 9: parked cars coloured; park at each point in P with hints, indicators and colours, win, then
+    // parked cars coloured; park at each point in P with hints, indicators and colours, win, then
     // the next level.
     [Fact]
     public void LevelIsParkedPointByPointAndWon()
@@ -52,7 +52,7 @@ public class DrivingTests : GameTest
         Assert.False(Find<GameController>("Game").driveHelpIndicator.activeSelf);
     }
 
-    // Job 9: a crash fails the level; restart replays it, menu goes to the garage.
+    // a crash fails the level; restart replays it, menu goes to the garage.
     [Fact]
     public void CrashFailsLevel()
     {
@@ -64,7 +64,7 @@ public class DrivingTests : GameTest
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
     }
 
-    // Job 10: wheel with its debug text, pedals in each gear, drag, stop lights, cameras and mirrors.
+    // wheel with its debug text, pedals in each gear, drag, stop lights, cameras and mirrors.
     [Fact]
     public void CarIsDrivenWithWheelPedalsAndGears()
     {

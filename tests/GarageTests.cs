@@ -17,7 +17,7 @@ public class GarageTests : GameTest
         return string.Join(",", Array.ConvertAll(b, x => x.interactable + x.GetComponentInChildren<Text>().text));
     }
 
-    // Job 6: cars in turn with locks, the camera moves to each and orbits on drag, hint once.
+    // cars in turn with locks, the camera moves to each and orbits on drag, hint once.
     [Fact]
     public void CarsAndOrbitCamera()
     {
@@ -41,7 +41,7 @@ public class GarageTests : GameTest
         Assert.DoesNotContain("Exception", MenuTests.Out(() => Run("swipe 900 500 1000 500")));
     }
 
-    // Job 7: select saves the car; numbered open and locked levels; back; menu.
+    // select saves the car; numbered open and locked levels; back; menu.
     [Fact]
     public void SelectAndLevelList()
     {
@@ -57,7 +57,7 @@ public class GarageTests : GameTest
         Assert.Equal(1, MenuTests.Scene());
     }
 
-    // Job 8: a level button loads the game scene with that level.
+    // a level button loads the game scene with that level.
     [Fact]
     public void LevelButtonLoadsLevel()
     {

@@ -31,7 +31,7 @@ public class MenuTests : GameTest
         return w.ToString();
     }
 
-    // Job 1: old progress wiped, admin flag, build info, fader to the menu, music kept.
+    // old progress wiped, admin flag, build info, fader to the menu, music kept.
     [Fact]
     public void StartUp()
     {
@@ -51,7 +51,7 @@ public class MenuTests : GameTest
         Assert.True(StaticSoundManager.Instance.Audio.isPlaying);
     }
 
-    // Job 2: default car shown and saved, the buttons, an ad on entering the menu again.
+    // default car shown and saved, the buttons, an ad on entering the menu again.
     [Fact]
     public void MainMenu()
     {
@@ -74,7 +74,7 @@ public class MenuTests : GameTest
         Assert.True(PlayerLoop.QuitRequested);
     }
 
-    // Job 3: quality saved and applied; control type and its side saved, and marked again; the link.
+    // quality saved and applied; control type and its side saved, and marked again; the link.
     [Fact]
     public void Options()
     {
@@ -97,7 +97,7 @@ public class MenuTests : GameTest
         Assert.Equal(0, QualitySettings.GetQualityLevel());
     }
 
-    // Job 4: tutorial on first launch only, blocking swipes; swipes fold and unfold the menu.
+    // tutorial on first launch only, blocking swipes; swipes fold and unfold the menu.
     [Fact]
     public void TutorialAndSwipes()
     {
@@ -117,7 +117,7 @@ public class MenuTests : GameTest
         Assert.Null(Obj("Tutorial"));
     }
 
-    // Job 5: the camera flies along one path, fades, then takes the next.
+    // the camera flies along one path, fades, then takes the next.
     [Fact]
     public void CameraFlyThrough()
     {

@@ -83,7 +83,7 @@ public class OnlineTests : GameTest, IDisposable
         Run("wait 1.1");
     }
 
-    // Job 11: nickname, connect, own card, room list, join, quick game, taken name retried.
+    // nickname, connect, own card, room list, join, quick game, taken name retried.
     [Fact]
     public void LobbyListsJoinsAndCreatesRooms()
     {
@@ -113,7 +113,7 @@ public class OnlineTests : GameTest, IDisposable
         Assert.True(float.Parse(PhotonNetwork.room.name.Substring(3)) > 0f);
     }
 
-    // Job 12: cards, track kept in step, ready, start.
+    // cards, track kept in step, ready, start.
     [Fact]
     public void RoomSyncsTrackAndStartsWhenGuestIsReady()
     {
@@ -139,7 +139,7 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(6, SceneManager.GetActiveScene().buildIndex);
     }
 
-    // Job 12: back out one layer at a time; a failed or lost connection returns to the nickname.
+    // back out one layer at a time; a failed or lost connection returns to the nickname.
     [Fact]
     public void BackStepsOutAndConnectionFailureReturnsToNickname()
     {
@@ -164,7 +164,7 @@ public class OnlineTests : GameTest, IDisposable
         Until(() => SceneManager.GetActiveScene().buildIndex == 1);
     }
 
-    // Job 13: shared countdown, timer, both cars, synced moves, win by parking, XP and level up, back to the lobby.
+    // shared countdown, timer, both cars, synced moves, win by parking, XP and level up, back to the lobby.
     [Fact]
     public void RaceWinByParking()
     {
@@ -190,7 +190,7 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
     }
 
-    // Job 13 endings: the other parks first, a crash, leaving, the other disconnecting; rating floors at 0.
+    // Race endings: the other parks first, a crash, leaving, the other disconnecting; rating floors at 0.
     [Theory]
     [InlineData(0, "FailedPanel", "You loss 50 RP", "+ 50 XP", 0f)]
     [InlineData(1, "FailedPanel", "You loss 100 RP", "+ 25 XP", 0f)]
@@ -223,7 +223,7 @@ public class OnlineTests : GameTest, IDisposable
             Until(() => o.Log.Exists(e => e.Method == "StopGameWin" && (bool)e.Args[0]));
     }
 
-    // Job 15: ammo, max speed for a time, slow-down, own bullet ignored, spin, explosions sent to the others.
+    // ammo, max speed for a time, slow-down, own bullet ignored, spin, explosions sent to the others.
     [Fact]
     public void BulletsAndCollectablesInARace()
     {
@@ -245,7 +245,7 @@ public class OnlineTests : GameTest, IDisposable
         Until(() => Got("Finish", 901) && Got("Finish", 902) && Got("Finish", 903) && Got("Finish", 904));
     }
 
-    // Job 16: staged values reach the room and the player only on Save, and the other player reads them back.
+    // staged values reach the room and the player only on Save, and the other player reads them back.
     [Fact]
     public void HoldersSaveStagedValues()
     {

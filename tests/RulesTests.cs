@@ -12,7 +12,7 @@ public class RulesTests : GameTest
         return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
-    // Job 14: at most one level a gain, the rest carried over; XPToLevel 0 at 0, 4640 at 4.
+    // at most one level a gain, the rest carried over; XPToLevel 0 at 0, 4640 at 4.
     [Fact]
     public void XPAndLevels()
     {
@@ -42,7 +42,7 @@ public class RulesTests : GameTest
         Assert.Equal(3, PlayerInfo.LevelsCount);
     }
 
-    // Job 17: after the first delay each failed menu ad counts, three move to the next network.
+    // after the first delay each failed menu ad counts, three move to the next network.
     [Fact]
     public void AdsTimerAndRotation()
     {
@@ -139,7 +139,7 @@ public class RulesTests : GameTest
         Assert.Equal(10f, OrbitCamera.ClampAngle(5f, 10f, 90f));
     }
 
-    // Job 18 and RadioGroup: gears, spot lines veto parking, colours, explosion, card, joiner.
+    // Small parts and RadioGroup: gears, spot lines veto parking, colours, explosion, card, joiner.
     [Fact]
     public void SmallParts()
     {
